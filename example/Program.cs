@@ -1,0 +1,27 @@
+// The start: plays the game from typed commands, one a line (a file can be piped in).
+// Settings: --prefs FILE (where progress is kept, default progress.json), --promo URL (the cross-promotion
+// server's /get_url), --offline (no network).
+using System;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        string prefs = "progress.json";
+        for (int i = 0; i + 1 < args.Length || i < args.Length && args[i] == "--offline"; i++)
+        {
+            if (args[i] == "--prefs") prefs = args[++i];
+            else if (args[i] == "--promo") Scenes.PromoUrl = args[++i];
+            else if (args[i] == "--offline") Application.internetReachability = NetworkReachability.NotReachable;
+        }
+        var host = new Host(prefs);
+        Console.WriteLine("commands: press NAME, tap NAME, drag DY, escape, wait SECONDS, show, quit");
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string answer = host.Do(line);
+            if (answer != null) Console.WriteLine(answer);
+        }
+    }
+}
