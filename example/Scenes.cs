@@ -151,7 +151,7 @@ public static class Scenes
         for (int k = 0; k < 10; k++)
         {
             var type = (FunnyObj)k;
-            var funny = type == FunnyObj.Flower ? Obj("Funny_Flower", map, MapX(1) + 0.7f, 1, 2.5f) : Obj("Funny_" + type, map, -3, 1, 10 * k);
+            var funny = type == FunnyObj.Flower ? Obj("Funny_Flower", map, MapX(1) + 0.5f, 1, 2.5f) : Obj("Funny_" + type, map, -3, 1, 10 * k);
             if (type == FunnyObj.whale) Obj("WaterParticle", funny.transform).Add<ParticleSystem>();
             if (type == FunnyObj.Flower) funny.Box(0.4f, 0.4f, 0.4f);
             funny.Add<MainFunnyObj>().myType = type;

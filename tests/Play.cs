@@ -14,9 +14,12 @@ public sealed class Play : IDisposable
     public readonly string Prefs = Path.Combine(Path.GetTempPath(), "stagegame-" + Guid.NewGuid() + ".json");
     public Host Host;
 
-    public Play(bool start = true)
+    // saved progress first (ObscuredPrefs keys as GameManager names them; true is 1), then the program starts
+    public Play(params (string key, int value)[] saved)
     {
-        if (start) Restart();
+        PlayerPrefs.Path = Prefs;
+        foreach (var (key, value) in saved) CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(key, value);
+        Restart();
     }
 
     public Play Restart()
@@ -27,6 +30,7 @@ public sealed class Play : IDisposable
                 if (!f.IsInitOnly && !f.IsLiteral && !t.ContainsGenericParameters) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             if (t.Assembly == typeof(GameManager).Assembly) t.TypeInitializer?.Invoke(null, null);
         }
+        Social.localUser.authenticated = false;
         Engine.Output = null;
         Host = new Host(Prefs);
         return this;
@@ -46,7 +50,12 @@ public sealed class Play : IDisposable
     // from the start of the program to the map, and from the map into the picked stage
     public Play ToMap() { Do("wait 6"); return this; }
     public Play ToStage() { Do("press StartButton", "wait 4"); return this; }
-    public Play Step(string button, float wait = 0.5f) { Do("press " + button, "wait " + wait); return this; }
+    public Play Step(string buttons, float wait = 0.5f)
+    {
+        foreach (string b in buttons.Split(' ')) Do("press " + b, "wait " + wait);
+        return this;
+    }
+    public T Get<T>(string name) where T : class => Engine.Find(name).GetComponent<T>();
 
     public void Dispose()
     {

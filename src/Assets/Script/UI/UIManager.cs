@@ -266,7 +266,7 @@ public class UIManager : MonoBehaviour {
             }
         }
 
-        MainSceneUIManager.Instance.GotNewChr = true;
+        MainSceneUIManager.GotNewChr = true;
         GetNewChrPanel.localScale = Vector3.one * 0.1f;
         GetNewChrPanel.DOScale(Vector3.one * 1.2f, 0.9f).SetEase(Ease.Linear).OnComplete(OnNewChrSettingComplete);
         GetNewChrPanel.DORotate(new Vector3(0,0,1440), 0.7f, RotateMode.FastBeyond360).SetEase(Ease.Linear);

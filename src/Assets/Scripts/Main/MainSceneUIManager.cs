@@ -21,7 +21,7 @@ public class MainSceneUIManager : MonoBehaviour
     public static MainSceneUIManager Instance;
     public GameObject chrSelectionPanel;
     public Transform[] mainBtns;
-    public bool GotNewChr;
+    public static bool GotNewChr;
     public Transform ChangeMeButton;
 
 
@@ -150,7 +150,7 @@ public class MainSceneUIManager : MonoBehaviour
     {
 
         ChangeMeButton.gameObject.SetActive(GotNewChr);
-        Instance.GotNewChr = false;
+        GotNewChr = false;
     }
 
 
