@@ -56,6 +56,23 @@ static class Build
         return b;
     }
 
+    // the in-app purchase buttons of a panel; gives the remove-ads one
+    public static Button Purchases(Transform panel, UnityAction buy5, UnityAction buy11, UnityAction buy25, UnityAction removeAds)
+    {
+        Btn("Buy5Button", panel, buy5);
+        Btn("Buy11Button", panel, buy11);
+        Btn("Buy25Button", panel, buy25);
+        return Btn("RemoveADSButton", panel, removeAds);
+    }
+
+    public static GameObject QuitPanel(Transform canvas, System.Action<bool> quit)
+    {
+        var panel = Ui("QuitPanel", canvas, false);
+        Btn("QuitYesButton", panel.transform, () => quit(true));
+        Btn("QuitNoButton", panel.transform, () => quit(false));
+        return panel;
+    }
+
     public static EventTrigger Trigger(string name, Transform parent, UnityAction onPress)
     {
         var t = Ui(name, parent).Add<EventTrigger>();

@@ -117,17 +117,12 @@ public static class Scenes
         ui.CallBackButton = Btn("FreeKeyButton", inapp, ui.ShowRewardVideo);
         ui.CallBackImage = ui.CallBackButton.GetComponent<Image>();
         ui.CallBackText = Txt("FreeKeyText", inapp);
-        Btn("Buy5Button", inapp, ui.Purchase5Keys);
-        Btn("Buy11Button", inapp, ui.Purchase11Keys);
-        Btn("Buy25Button", inapp, ui.Purchase25Keys);
-        ui.RemoveADSButton = Btn("RemoveADSButton", inapp, ui.PurchaseRemoveADS);
+        ui.RemoveADSButton = Purchases(inapp, ui.Purchase5Keys, ui.Purchase11Keys, ui.Purchase25Keys, ui.PurchaseRemoveADS);
         ui.RemoveADSImage = ui.RemoveADSButton.GetComponent<Image>();
         ui.noadsText = Txt("NoADSText", inapp);
         ui.LoadingPanel = Ui("LoadingPanel", canvas, false).transform;
         ui.LoadingPurchasePanel = Ui("LoadingPurchasePanel", canvas, false).transform;
-        ui.Quitpanel = Ui("QuitPanel", canvas, false);
-        Btn("QuitYesButton", ui.Quitpanel.transform, () => ui.Quit(true));
-        Btn("QuitNoButton", ui.Quitpanel.transform, () => ui.Quit(false));
+        ui.Quitpanel = QuitPanel(canvas, ui.Quit);
         ui.defaultTextColor = Rgb(0.2f, 0.2f, 0.2f);
         ui.whenWaitingTime = Color.gray;
         ui.whenNotWatingTime = Color.white;
@@ -143,7 +138,7 @@ public static class Scenes
 
         var cross = Obj("CrossMarketingManager").Add<CrossMarketingManager>();
         cross.GetDataURL = PromoUrl;
-        cross.crossCanvas = Img("PromoCanvas", canvas, false).gameObject;
+        cross.crossCanvas = Img("PromoPanel", canvas, false).gameObject;
         cross.img = Ui("PromoImage", cross.crossCanvas.transform).Add<RawImage>();
         Btn("PromoButton", cross.crossCanvas.transform, cross.GoMarket);
         Btn("PromoCloseButton", cross.crossCanvas.transform, cross.UIOut);
@@ -344,9 +339,7 @@ public static class Scenes
         ui.sfxSoundButton = ui.INGAME_PausePanelBtns[2].GetComponent<Image>();
         ui.INGAME_CreditPanel = Ui("CreditPanel", canvas, false);
         Btn("CreditCloseButton", ui.INGAME_CreditPanel.transform, () => ui.ShowCredit(false));
-        ui.Quitpanel = Ui("QuitPanel", canvas, false);
-        Btn("QuitYesButton", ui.Quitpanel.transform, () => ui.Quit(true));
-        Btn("QuitNoButton", ui.Quitpanel.transform, () => ui.Quit(false));
+        ui.Quitpanel = QuitPanel(canvas, ui.Quit);
 
         ui.INGAME_InAppPanelMain = Ui("InappPanel", canvas, false);
         var inapp = ui.INGAME_InAppPanelMain.transform;
@@ -362,10 +355,7 @@ public static class Scenes
         Btn("NextPageButton", page1, () => ui.SetNextInappPage(1));
         ui.INGAME_InAppPanel_Page2 = Ui("InappPage2", inapp, false);
         var page2 = ui.INGAME_InAppPanel_Page2.transform;
-        Btn("Buy5Button", page2, ui.Purchase5Keys);
-        Btn("Buy11Button", page2, ui.Purchase11Keys);
-        Btn("Buy25Button", page2, ui.Purchase25Keys);
-        ui.RemoveADSButton = Btn("RemoveADSButton", page2, ui.PurchaseRemoveADS);
+        ui.RemoveADSButton = Purchases(page2, ui.Purchase5Keys, ui.Purchase11Keys, ui.Purchase25Keys, ui.PurchaseRemoveADS);
         ui.RemoveADSButtonImage = ui.RemoveADSButton.GetComponent<Image>();
         ui.RemoveADSText = Txt("RemoveADSText", page2);
         ui.ADSCallBackImage = Btn("FreeKeyButton", page2, ui.ShowRewardVideo);

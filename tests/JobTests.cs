@@ -202,11 +202,11 @@ public class JobTests
         {
             using var play = new Play(("ShowAfterRetension", 0));
             play.ToMap();
-            for (int i = 0; i < 300 && !Engine.Find("PromoCanvas").activeSelf; i++) { System.Threading.Thread.Sleep(10); play.Do("wait 0.1"); }
+            for (int i = 0; i < 300 && !Engine.Find("PromoPanel").activeSelf; i++) { System.Threading.Thread.Sleep(10); play.Do("wait 0.1"); }
             Assert.Equal(4, ((Texture2D)play.Get<RawImage>("PromoImage").texture).width);
             play.Do("press PromoButton", "press PromoCloseButton");
             Assert.True(play.Logged("open URL: https://play.google.com/store/apps/details?id=com.example.othergame"));
-            Assert.False(Engine.Find("PromoCanvas").activeSelf);
+            Assert.False(Engine.Find("PromoPanel").activeSelf);
         }
         finally { Scenes.PromoUrl = "http://127.0.0.1:8642/get_url"; }
     }

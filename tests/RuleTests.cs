@@ -144,7 +144,7 @@ public class RuleTests
         {
             play.ToMap();
             Assert.Equal(1, ObscuredPrefs.GetInt("ShowAfterRetension"));
-            Assert.False(Engine.Find("PromoCanvas").activeSelf);
+            Assert.False(Engine.Find("PromoPanel").activeSelf);
         }
         Application.internetReachability = NetworkReachability.NotReachable;
         try

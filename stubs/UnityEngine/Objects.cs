@@ -220,7 +220,7 @@ namespace UnityEngine
         internal void Refresh(bool dying)
         {
             bool active = !dying && !destroyed && gameObject.activeInHierarchy && !gameObject.IsPrefab;
-            if (active && !awakened) { awakened = true; Call("Awake"); }
+            if (active && !awakened) Wake();
             bool shouldLive = active && enabled && awakened && !destroyed;
             if (shouldLive && !live)
             {
@@ -234,6 +234,14 @@ namespace UnityEngine
                 Call("OnDisable");
             }
             if (!active) StopAllCoroutines();
+        }
+
+        // Unity sends OnApplicationPause(false) to each script as it starts, after Awake
+        internal void Wake()
+        {
+            awakened = true;
+            Call("Awake");
+            Call("OnApplicationPause", false);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
