@@ -80,7 +80,7 @@ static class Build
         return t;
     }
 
-    public static Color Rgb(float r, float g, float b, float a = 1) => new Color(r, g, b, a);
+    public static Color Rgb(float r, float g, float b) => new Color(r, g, b);
 
     public static Color[] Band(float shade) => new[] { Rgb(shade, 0.8f, 1), Rgb(1, shade, 0.6f), Rgb(0.6f, 1, shade), Rgb(shade, 0.5f, 0.9f), Rgb(0.9f, 0.4f, shade) };
 

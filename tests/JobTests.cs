@@ -1,7 +1,6 @@
 // One short test a job (../shared/JOBS.md), driven as a player drives the example: press, tap, drag, escape, wait.
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -102,7 +101,7 @@ public class JobTests
         var shop = MainShopMaster.Instance;
         Assert.Contains("CharacterPanel", play.Show());
         Assert.Equal(shop.ReturnY(0), shop.panelGrid.anchoredPosition3D.y);
-        Material Look(int i) => shop.ShopChrList[i].transform.GetChild(0).GetChild(0).GetComponent<SkinnedMeshRenderer>().material;
+        Material Look(int i) => shop.ShopChrList[i].transform.FindChild("character_" + i).FindChild("Mesh").GetComponent<SkinnedMeshRenderer>().material;
         Assert.Same(shop.blackMat, Look(5));
         Assert.NotSame(shop.blackMat, Look(3));
         play.Do("tap ShopCharacter_6", "wait 1");
@@ -160,9 +159,9 @@ public class JobTests
         play.Do("press LeaderboardButton", "press AchievementButton");
         Assert.True(play.Logged("leaderboard") && play.Logged("achievements"));
         play.ToStage().Step("ForwardButton ForwardButton RightButton LeftButton", 1).Step("ForwardButton ForwardButton").Do("wait 1");
-        Assert.Equal(11, PlayGamesPlatform.Scores["YOUR_LEADERBOARD_ID"]);
-        Assert.True(PlayGamesPlatform.Achievements.ContainsKey("YOUR_ACHIEVEMENT_ID_CLEAR_STAGE_10"));
-        Assert.True(PlayGamesPlatform.Achievements.ContainsKey("YOUR_ACHIEVEMENT_ID_FIRST_CHARACTER"));
+        Assert.True(play.Logged("play games: score 11 on YOUR_LEADERBOARD_ID"));
+        Assert.True(play.Logged("play games: achievement YOUR_ACHIEVEMENT_ID_CLEAR_STAGE_10 100%"));
+        Assert.True(play.Logged("play games: achievement YOUR_ACHIEVEMENT_ID_FIRST_CHARACTER 100%"));
     }
 
     [Fact]
@@ -284,7 +283,7 @@ public class JobTests
         Assert.Contains("C", play.Show().Split('\n')[^3]);
         play.Step("ForwardButton LeftButton RightButton ForwardButton ForwardButton ForwardButton").Do("wait 1");
         Assert.Contains("NewCharacterPanel", play.Show());
-        Assert.Equal("Idle", Engine.Find("NewChrParent").transform.GetChild(0).GetComponent<Animator>().state);
+        Assert.Equal("Idle", Engine.Find("Character_1").GetComponent<Animator>().state);
         Assert.True(GameManager.CharacterArray[1]);
         play.Do("press NewChrMainButton", "wait 6");
         Assert.True(Engine.Find("ChangeMeButton").activeSelf);

@@ -11,12 +11,10 @@ namespace UnityEngine
         public Material(Material source) { name = source.name; foreach (var c in source.colors) colors[c.Key] = c.Value; }
         public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : Color.white;
         public void SetColor(string property, Color color) => colors[property] = color;
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         Material instance;
         // each renderer its own copy, as in Unity

@@ -64,7 +64,6 @@ namespace UnityEngine
         bool active = true;
         public int layer;
         public Transform transform { get; private set; }
-        public string tag = "Untagged";
 
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, bool rect)
@@ -114,7 +113,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() where T : class => components.OfType<T>().FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class => Tree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 
         public T AddComponent<T>() where T : Component, new()
         {
@@ -138,7 +136,7 @@ namespace UnityEngine
 
         internal GameObject CopyTree(Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(name, transform is RectTransform) { layer = layer, active = active, tag = tag, scene = null };
+            var copy = new GameObject(name, transform is RectTransform) { layer = layer, active = active, scene = null };
             map[this] = copy;
             copy.transform.CopyFrom(transform);
             map[transform] = copy.transform;
@@ -286,8 +284,6 @@ namespace UnityEngine
 
         public Transform parent { get => parentT; set => SetParent(value); }
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
 
         internal void SetParentRaw(Transform p)
         {
@@ -347,7 +343,6 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
 
         public Transform FindChild(string childName) => children.FirstOrDefault(c => c.name == childName);
-        public Transform Find(string childName) => FindChild(childName);
 
         public void Translate(Vector3 t) => Translate(t, Space.Self);
         public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? rotation * t : t;

@@ -9,7 +9,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy && !gameObject.IsPrefab;
         internal Rigidbody Body { get { for (Transform t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
     }
@@ -160,7 +159,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         float Aspect => (float)Screen.width / Screen.height;
 
