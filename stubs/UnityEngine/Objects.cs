@@ -196,6 +196,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal float until;
+        internal int frame;
         internal bool done;
     }
 
