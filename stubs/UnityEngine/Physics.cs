@@ -125,17 +125,17 @@ namespace UnityEngine
         // one fixed step: rigidbodies fly, then OnTriggerEnter for boxes that have begun to overlap
         internal static void Simulate(float dt)
         {
-            var boxes = Boxes().ToList();
+            Boxes(); // finds the bodies too
             foreach (var r in bodies.Where(r => !r.isKinematic && r.gameObject.activeInHierarchy && !r.destroyed).ToList())
             {
                 if (r.useGravity) r.velocity += new Vector3(0, -9.81f, 0) * dt;
                 r.transform.position += r.velocity * dt;
                 r.transform.rotation = Quaternion.Euler(r.angularVelocity * (dt * 180 / Mathf.PI)) * r.transform.rotation;
             }
-            boxes = Boxes().ToList();
+            var live = Boxes().ToList();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
-            foreach (var a in boxes.Where(b => b.Body != null))
-                foreach (var b in boxes)
+            foreach (var a in live.Where(b => b.Body != null))
+                foreach (var b in live)
                 {
                     if (a == b || (b.Body != null && b.GetHashCode() < a.GetHashCode()) || !a.Overlaps(b)) continue;
                     var pair = (a, b);
