@@ -9,11 +9,11 @@ public static class Program
     public static void Main(string[] args)
     {
         string prefs = "progress.json";
-        for (int i = 0; i + 1 < args.Length || i < args.Length && args[i] == "--offline"; i++)
+        for (int i = 0; i < args.Length; i++)
         {
-            if (args[i] == "--prefs") prefs = args[++i];
-            else if (args[i] == "--promo") Scenes.PromoUrl = args[++i];
-            else if (args[i] == "--offline") Application.internetReachability = NetworkReachability.NotReachable;
+            if (args[i] == "--offline") Application.internetReachability = NetworkReachability.NotReachable;
+            else if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
+            else if (args[i] == "--promo" && i + 1 < args.Length) Scenes.PromoUrl = args[++i];
         }
         var host = new Host(prefs);
         Console.WriteLine("commands: press NAME, tap NAME, drag DY, escape, wait SECONDS, show, quit");
