@@ -220,6 +220,7 @@ public class JobTests
         play.Do("wait 2");
         Assert.Equal(0, stages.CurrentSpawnedStage.transform.position.x);
         Assert.Equal(6, stages.mainCam.orthographicSize);
+        Assert.Equal(stages.CurrentSpawnedStage.CameraPos, stages.mainCam.transform.position);
         Assert.True(stages.TutoObject.GetComponent<SpriteRenderer>().color.a > 0);
         int pumped = 0;
         for (int i = 0; i < 120; i++, play.Do("wait 0.02")) pumped += stages.CurrentSpawnedStage.CurrentSpawnedBlockArray[0].CheckPlayerCollider.enabled ? 1 : 0;
@@ -319,6 +320,9 @@ public class JobTests
         var sound = SoundManager.Instance;
         Assert.Equal("SoundOffSprite", play.Get<Image>("BGMButton").sprite.name);
         Assert.False(sound.BGMaudioSource.isPlaying);
+        play.Do("press BGMButton");
+        Assert.True(sound.BGMaudioSource.isPlaying);
+        play.Do("press BGMButton");
         play.Do("press ResumeButton", "wait 5");
         play.Step("ForwardButton");
         Assert.Equal(0, sound.audioSource.played.Last().volume);
@@ -341,6 +345,9 @@ public class JobTests
         play.Do("press SkipButton", "wait 3");
         Assert.Contains("panels: ClearPanel", play.Show());
         Assert.Contains("keys: 0", play.Show());
+        play.Restart().ToMap().Do("tap Block_1", "wait 2");
+        play.ToStage();
+        Assert.Contains(StageManager.Instance.CurrentSpawnedStage.CurrentSpawnedBlockArray, b => b.myType == myBlockType.savePoint && b.transform.localPosition == new Vector3(2, -1, 2));
     }
 
     [Fact]
