@@ -1,6 +1,7 @@
 // The example host: does what the Unity engine does for the scripts — loads the scenes, runs the frames and feeds
 // the player's presses, taps, drags and the Escape key — and shows what a player would see.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -120,7 +121,7 @@ public class Host
     {
         var stage = StageManager.Instance.CurrentSpawnedStage;
         if (stage == null) return;
-        var cells = new System.Collections.Generic.Dictionary<(int, int), char>();
+        var cells = new Dictionary<(int, int), char>();
         void Put(Vector3 p, char c) => cells[(Mathf.RoundToInt(p.x), Mathf.RoundToInt(p.z))] = c;
         foreach (var b in stage.CurrentSpawnedBlockArray.Where(b => b.gameObject.activeInHierarchy && b.transform.position.y > -1.5f))
             Put(b.transform.position, b.myType == myBlockType.endPos ? 'E' : b.myType == myBlockType.savePoint ? 'P' : b.myType == myBlockType.IceBlock ? 'I'

@@ -1,5 +1,6 @@
 // The example host's scenes, built by code as Unity would load them: the first (loading) scene, "Main" and "Game",
 // every inspector field that the scripts read filled and every button wired to the method it calls.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -241,11 +242,11 @@ public static class Scenes
     {
         var head = Obj("Stage_" + (index + 1), null, 10, 0, 0, false).Add<BlockHead>();
         var t = head.transform;
-        var pumps = new System.Collections.Generic.List<char>();
-        var bonus = new System.Collections.Generic.List<Vector3>();
-        var dispensers = new System.Collections.Generic.List<Dispensers>();
-        var rotors = new System.Collections.Generic.List<RotateObstable>();
-        var pingpongs = new System.Collections.Generic.List<PingPongObstable>();
+        var pumps = new List<char>();
+        var bonus = new List<Vector3>();
+        var dispensers = new List<Dispensers>();
+        var rotors = new List<RotateObstable>();
+        var pingpongs = new List<PingPongObstable>();
         for (int r = 0; r < rows.Length; r++)
             for (int x = 0; x < rows[r].Length; x++)
             {
