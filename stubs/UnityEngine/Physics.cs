@@ -134,10 +134,11 @@ namespace UnityEngine
             }
             var live = Boxes().ToList();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
-            foreach (var a in live.Where(b => b.Body != null))
+            var moving = live.Where(b => b.Body != null).ToHashSet();
+            foreach (var a in moving)
                 foreach (var b in live)
                 {
-                    if (a == b || (b.Body != null && b.GetHashCode() < a.GetHashCode()) || !a.Overlaps(b)) continue;
+                    if (a == b || (moving.Contains(b) && b.GetHashCode() < a.GetHashCode()) || !a.Overlaps(b)) continue;
                     var pair = (a, b);
                     now.Add(pair);
                     if (!touching.Contains(pair)) { Enter(a, b); Enter(b, a); }
