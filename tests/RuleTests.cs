@@ -106,7 +106,7 @@ public class RuleTests
         using (var play = new Play(("MaxRoundIndex", 5), ("currentRoundIndex", 1)))
         {
             play.ToMap().ToStage().Step("ForwardButton ForwardButton", 1);
-            Assert.True(PlayerController.Instance.transform.position.z >= 3.5f);
+            Assert.Equal(new Vector3(1, 0, 4), PlayerController.Instance.transform.position);
         }
     }
 

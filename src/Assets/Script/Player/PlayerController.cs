@@ -226,13 +226,13 @@ public class PlayerController : MonoBehaviour {
         switch ((int)currentMyRotation)
         {
             case (int)currentFowardRotation.foward:
-                endPos = new Vector3(Mathf.RoundToInt(this.transform.position.x + 0.01f), this.transform.position.y, this.transform.position.z);
+                endPos = new Vector3(this.transform.position.x, this.transform.position.y, Mathf.RoundToInt(this.transform.position.z + 0.01f));
                 break;
             case (int)currentFowardRotation.left:
                 endPos = new Vector3(Mathf.RoundToInt(this.transform.position.x - 0.01f), this.transform.position.y, this.transform.position.z);
                 break;
             case (int)currentFowardRotation.right:
-                endPos = new Vector3(this.transform.position.x, this.transform.position.y, Mathf.RoundToInt(this.transform.position.z + 0.01f));
+                endPos = new Vector3(Mathf.RoundToInt(this.transform.position.x + 0.01f), this.transform.position.y, this.transform.position.z);
                 break;
             case (int)currentFowardRotation.back:
                 endPos = new Vector3(this.transform.position.x, this.transform.position.y, Mathf.RoundToInt(this.transform.position.z - 0.01f));
