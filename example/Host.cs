@@ -89,11 +89,11 @@ public class Host
     {
         var s = new StringBuilder($"scene: {Engine.SceneName}   keys: {(int)GameManager.GoldKey}   stage: {(int)GameManager.currentRoundIndex + 1}   max: {(int)GameManager.MaxRoundIndex}   character: {(int)GameManager.CharacterIndex + 1}\n");
         var active = Engine.Objects.Where(g => g.activeInHierarchy).ToList();
-        s.Append("panels: " + string.Join(", ", active.Where(g => g.name.EndsWith("Panel") || g.name.StartsWith("InappPage")).Select(g => g.name)) + "\n");
+        s.Append("panels: " + string.Join(", ", active.Where(g => g.name.EndsWith("Panel") || g.name.StartsWith("InappPage") || g.name == "NeedHelp").Select(g => g.name)) + "\n");
         s.Append("texts: " + string.Join(" | ", active.Select(g => (g.name, g.GetComponent<Text>()?.text ?? g.GetComponent<TextMesh>()?.text ?? (g.GetComponent<RawImage>()?.texture is Texture2D i ? $"image {i.width}x{i.height}" : null)))
             .Where(t => !string.IsNullOrEmpty(t.Item2) && t.Item1 != "StageMesh").Select(t => $"{t.Item1}: {Plain(t.Item2)}")) + "\n");
         s.Append("buttons: " + string.Join(", ", active.Where(g => g.GetComponent<Button>()?.enabled == true || g.GetComponent<EventTrigger>()?.enabled == true).Select(g => g.name)) + "\n");
-        if (GUI.lastLabel != null) s.Append("fps: " + GUI.lastLabel + "\n");
+        if (Engine.All<FPSDisplay>().Any()) s.Append("fps: " + GUI.lastLabel + "\n");
         if (MainSceneManager.Instance != null && Engine.SceneName == "Main") Map(s);
         if (StageManager.Instance != null && Engine.SceneName == "Game") Picture(s);
         return s.ToString();

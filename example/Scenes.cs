@@ -372,8 +372,8 @@ public static class Scenes
         ui.ClearParent = Ui("ClearParent", ui.ClearPanel1).transform;
         ui.ClearPanel2 = Ui("AllClearPanel", clear, false).transform;
         ui.AllClearParent = Ui("AllClearParent", ui.ClearPanel2).transform;
-        Btn("NextButton", clear, ui.GoNextLevel);
-        Btn("ReplayButton", clear, ui.GoPlayAgainThisMap);
+        Btn("NextButton", ui.ClearPanel1, ui.GoNextLevel);
+        Btn("ReplayButton", ui.ClearPanel1, ui.GoPlayAgainThisMap);
         Btn("MainButton", clear, () => ui.NonStaticGoMain("Main"));
         ui.RatingUsButton = Btn("RateButton", clear, ui.RateUs, false).transform;
         var newChr = ui.Panels[4].transform;

@@ -274,6 +274,7 @@ public class JobTests
         Assert.Contains("StageText: STAGE 1", play.Show());
         play.Step("ForwardButton ForwardButton ForwardButton ForwardButton").Do("wait 1", "press MainButton", "wait 4");
         Assert.Contains("scene: Main   keys: 3   stage: 2   max: 2", play.Show());
+        Assert.DoesNotContain("fps:", play.Show());
     }
 
     [Fact]

@@ -59,7 +59,7 @@ public class RuleTests
         Assert.Equal(1, MainSceneManager.Instance.seeyousoonImage.color.a);
         Assert.Contains("bridges: 5", play.Show());
         play.ToStage().Step("ForwardButton ForwardButton RightButton LeftButton", 1).Step("ForwardButton ForwardButton").Do("wait 1");
-        Assert.Contains("AllClearPanel", play.Show());
+        Assert.Contains("panels: ClearPanel, AllClearPanel\ntexts: \nbuttons: MainButton\n", play.Show());
         Assert.Equal(100, (int)GameManager.MaxRoundIndex);
         Assert.Equal(99, (int)GameManager.currentRoundIndex);
     }
@@ -79,12 +79,12 @@ public class RuleTests
             play.ToMap().ToStage();
             for (int death = 1; death <= 10; death++)
             {
-                Assert.False(Engine.Find("NeedHelp").activeSelf);
+                Assert.DoesNotContain("NeedHelp", play.Show());
                 play.Step("BackButton", 1.5f);
                 Assert.Equal(death, PlayerController.Instance.deadCount);
             }
             Assert.Contains(SoundManager.Instance.audioSource.played, p => p.clip.name.StartsWith("Player_Fall_Dead"));
-            Assert.True(Engine.Find("NeedHelp").activeSelf);
+            Assert.Contains("panels: InGamePanel, NeedHelp\n", play.Show());
         }
     }
 
