@@ -29,9 +29,9 @@ public class Host
         {
             case "press": return Act(Press(arg) ? null : "nothing to press called " + arg);
             case "tap": return Act(Tap(arg) ? null : "nothing to tap called " + arg);
-            case "drag": Drag(float.Parse(arg, CultureInfo.InvariantCulture)); return null;
+            case "drag": if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float dy)) return "drag needs a number: drag DY"; Drag(dy); return null;
             case "escape": Input.PressKey(KeyCode.Escape); return Act(null);
-            case "wait": Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture)); return null;
+            case "wait": if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) return "wait needs a number: wait SECONDS"; Engine.Run(seconds); return null;
             case "show": return Show();
             case "quit": Engine.Quit(); return null;
             case "": return null;

@@ -92,6 +92,6 @@ public class Bullet : MonoBehaviour
     void OnTriggerEnter(Collider coll)
     {
         if (coll.gameObject.layer.Equals(LayerMask.NameToLayer("Obstable")))
-            Destroy(gameObject);
+            EZ_PoolManager.Despawn(transform);
     }
 }

@@ -10,6 +10,7 @@ public class Item : MonoBehaviour
     }
     void OnDespawned()
     {
+        transform.DOKill();
         transform.localScale = Vector3.one;
     }
 

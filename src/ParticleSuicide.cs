@@ -6,7 +6,7 @@ public class ParticleSuicide : MonoBehaviour
 {
     float suicideTime;
     ParticleSystem myParticle;
-    IEnumerator Start()
+    IEnumerator OnSpawned()
     {
         myParticle = transform.FindChild("Particle").GetComponent<ParticleSystem>();
         suicideTime = myParticle.startLifetime + 0.4f;

@@ -44,6 +44,7 @@ public class ShopCharacter : MonoBehaviour
     }
     void OnDisable()
     {
+        myButton.onClick.RemoveAllListeners();
         IsOn = false;
     }
     IEnumerator UpdateCoroutine()

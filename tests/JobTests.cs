@@ -12,6 +12,7 @@ public class JobTests
     public void StartUpTypesLoadingLoadsProgressShowsTheBannerAndOpensTheMap()
     {
         using var play = new Play(("GoldKey", 7));
+        Assert.Equal("wait needs a number: wait SECONDS", play.Do("wait soon"));
         play.Do("wait 2");
         Assert.StartsWith("NOW", play.Get<Text>("LoadingText").text);
         play.Do("wait 1.1");
@@ -80,6 +81,7 @@ public class JobTests
         Assert.True(cam.position.z > start + 10);
         play.Do("drag -9000", "wait 3");
         Assert.InRange(cam.position.z, 60, 67.5f);
+        Assert.Equal("drag needs a number: drag DY", play.Do("drag"));
     }
 
     [Fact]
@@ -272,8 +274,11 @@ public class JobTests
         Assert.Equal(2, ObscuredPrefs.GetInt("MaxRoundIndex"));
         play.Do("press ReplayButton", "wait 2");
         Assert.Contains("StageText: STAGE 1", play.Show());
-        play.Step("ForwardButton ForwardButton ForwardButton ForwardButton").Do("wait 1", "press MainButton", "wait 4");
+        play.Step("ForwardButton ForwardButton ForwardButton ForwardButton").Do("wait 1");
+        var body = PlayerController.Instance.currentSpawnedBody;
+        play.Do("press MainButton", "wait 4");
         Assert.Contains("scene: Main   keys: 3   stage: 2   max: 2", play.Show());
+        Assert.True(body != null && !body.gameObject.activeSelf); // back in the pool
         Assert.DoesNotContain("fps:", play.Show());
     }
 
@@ -384,6 +389,8 @@ public class JobTests
         play.Do("wait 1.5");
         Assert.False(particle.activeSelf);
         Assert.Equal("EZ_PoolManager", particle.transform.parent.name);
+        play.Do("press BackButton", "wait 3"); // the respawn spawns it again
+        Assert.False(particle.activeSelf);
     }
 
     [Fact]

@@ -122,7 +122,8 @@ public class RuleTests
             play.Do("wait 0.2");
             Assert.True(bullet.transform.position.x > x);
             play.Do("wait 1.5");
-            Assert.True(bullet == null);
+            Assert.False(bullet.gameObject.activeSelf); // the wall put it back in the pool
+            Assert.Equal("EZ_PoolManager", bullet.transform.parent.name);
         }
         using (var play = new Play(("MaxRoundIndex", 5), ("currentRoundIndex", 3)))
         {

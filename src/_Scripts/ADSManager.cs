@@ -17,7 +17,7 @@ public class ADSManager : MonoBehaviour
 	
 	public GoogleAnalyticsV3 analytics;
 
-	bool created = false;
+	static bool created = false;
 
 	InterstitialAd interstitial;
 	BannerView bannerView;
@@ -38,6 +38,7 @@ public class ADSManager : MonoBehaviour
 		else
 		{
 			Destroy(this.gameObject);
+			return;
 		}
 
 		Instance = this.GetComponent<ADSManager>();

@@ -39,7 +39,7 @@ public class GameManager : MonoBehaviour
     public delegate void OnPlayerRespawn();
     public static OnPlayerRespawn onPlayerRespawn;
 
-    private bool isSpanwed;
+    private static bool isSpanwed;
     public static bool Rated;
 
     #region UNITY MONOBEHAVIOUR METHODS

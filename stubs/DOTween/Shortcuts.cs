@@ -94,5 +94,8 @@ namespace DG.Tweening
         // Types the text out over the duration.
         public static Tweener DOText(this Text t, string end, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None)
             => Run(t, duration, () => e => t.text = end.Substring(0, Mathf.RoundToInt(end.Length * Mathf.Clamp01(e))));
+
+        // Stops the tweens running on the target where they are, without their callbacks.
+        public static void DOKill(this Component target) => DOTween.Kill(target);
     }
 }

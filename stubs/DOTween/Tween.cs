@@ -23,7 +23,7 @@ namespace DG.Tweening
         internal int loops = 1, done;
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
-        internal bool unscaled;
+        internal bool unscaled, killed;
         internal TweenCallback onComplete;
         internal Func<Action<float>> start; // called at the first update: reads the start value, gives the setter
         Action<float> apply;
@@ -31,7 +31,7 @@ namespace DG.Tweening
         // One frame; false when the tween is over.
         internal bool Step()
         {
-            if (target is UnityEngine.Object o && o == null) return false;
+            if (killed || target is UnityEngine.Object o && o == null) return false;
             try
             {
                 if (apply == null) apply = start();
@@ -85,6 +85,11 @@ namespace DG.Tweening
             var t = new Tweener { target = target, duration = duration, start = start };
             running.Add(t);
             return t;
+        }
+
+        internal static void Kill(object target)
+        {
+            foreach (var t in running) if (ReferenceEquals(t.target, target)) t.killed = true;
         }
 
         // Steps the tweens in the order they were made; tweens made meanwhile start next frame.

@@ -131,7 +131,8 @@ namespace UnityEngine
 
         public void SendMessage(string method, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            foreach (var m in components.OfType<MonoBehaviour>().ToList()) m.Call(method);
+            // as Unity does, a receiver that is a coroutine is started
+            foreach (var m in components.OfType<MonoBehaviour>().ToList()) if (m.Call(method) is IEnumerator e) m.StartCoroutine(e);
         }
 
         internal GameObject CopyTree(Transform parent, Dictionary<Object, Object> map)

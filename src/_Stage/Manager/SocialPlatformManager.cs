@@ -8,7 +8,7 @@ public class SocialPlatformManager : MonoBehaviour {
 	public static SocialPlatformManager Instance {get; set;}
 
 	private int count;
-	private bool created = false;
+	private static bool created = false;
 
 	public const string ACHIVEMENT_CLEARSTAGE_10 = "Clear_Stage_10";
 	public const string ACHIVEMENT_CLEARSTAGE_30 = "Clear_Stage_30";
@@ -29,6 +29,7 @@ public class SocialPlatformManager : MonoBehaviour {
 			created = true;
 		} else {
 			Destroy (this.gameObject);
+			return;
 		}
 		Instance = this.GetComponent<SocialPlatformManager> ();
 	}

@@ -35,7 +35,7 @@ public class SoundManager : MonoBehaviour
 	public AudioClip CoinCallBackClip;
 	public AudioClip ShopSelectCharacterClip;
 
-	private bool isSpawned = false;
+	private static bool isSpawned = false;
 
 	public bool MuteSFX = false;
 	public bool MuteBGM = false;

@@ -95,6 +95,7 @@ public class PlayerController : MonoBehaviour {
     {
         if (currentSpawnedBody != null)
         {
+            EZ_PoolManager.Despawn(currentSpawnedBody.transform);
             currentSpawnedBody = null;
         }
         UIManager.Instance.SetMoveButtons(false);

@@ -197,6 +197,7 @@ public class StageManager : MonoBehaviour
             yield return new WaitForSeconds(stage[stageIndex].MainStagedelay);
             if(stageIndex == 0)
             {
+                TutoObject.GetComponent<SpriteRenderer>().DOKill();
                 TutoObject.GetComponent<SpriteRenderer>().DOFade(1, (stage[0].frames[0].pumpRoutineTime + stage[0].frames[0].thisFrameDelay) * 0.5f).SetLoops(-1, LoopType.Yoyo);
             }
             if (stage[stageIndex].frames[frameindex].thisFrameDelay > 0)
