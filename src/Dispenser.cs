@@ -51,10 +51,10 @@ public class Dispenser : MonoBehaviour
 
     void Shoot()
     {
-        StartCoroutine(yesyes());
+        StartCoroutine(ShootCoroutine());
     }
 
-    IEnumerator yesyes()
+    IEnumerator ShootCoroutine()
     {
         Bullet Obj = EZ_PoolManager.Spawn(myBullet.transform, transform.position, transform.rotation).GetComponent<Bullet>();
         SoundManager.Instance.DispenserBullet();

@@ -22,9 +22,9 @@ public class Item : MonoBehaviour
         GetComponent<BoxCollider>().enabled = false;
         GetComponent<Transform>().DORotate(new Vector3(0, 960, 0), 1f, RotateMode.WorldAxisAdd).SetEase(Ease.Linear);
         GetComponent<Transform>().DOMoveY(3, 0.5f).SetEase(Ease.Linear);
-        GetComponent<Transform>().DOScale(new Vector3(0.3f, 0.3f, 0.3f), 1f).SetEase(Ease.InBack, 2f).OnComplete(OnnComplete);
+        GetComponent<Transform>().DOScale(new Vector3(0.3f, 0.3f, 0.3f), 1f).SetEase(Ease.InBack, 2f).OnComplete(OnCollPlayerComplete);
     }
-    public void OnnComplete()
+    public void OnCollPlayerComplete()
     {
         EZ_Pooling.EZ_PoolManager.Despawn(transform);
     }

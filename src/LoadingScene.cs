@@ -49,10 +49,10 @@ public class LoadingScene : MonoBehaviour
     {
         async = SceneManager.LoadSceneAsync(GoSceneName);
         async.allowSceneActivation = false;
-        fadeImage.DOFade(1f, 1.5f).SetEase(Ease.OutExpo).OnComplete(ddefaultGo);
+        fadeImage.DOFade(1f, 1.5f).SetEase(Ease.OutExpo).OnComplete(LoadingCallBack);
         yield return null;
     }
-    void ddefaultGo()
+    void LoadingCallBack()
     {
         async.allowSceneActivation = true;
     }

@@ -39,16 +39,16 @@ public class GameManager : MonoBehaviour
     public delegate void OnPlayerRespawn();
     public static OnPlayerRespawn onPlayerRespawn;
 
-    private static bool isSpanwed;
+    private static bool isSpawned;
     public static bool Rated;
 
     #region UNITY MONOBEHAVIOUR METHODS
     
     void Awake()
     {
-        if (isSpanwed == false)
+        if (isSpawned == false)
         {
-            isSpanwed = true;
+            isSpawned = true;
             Instance = this.GetComponent<GameManager>();
             DontDestroyOnLoad(this.gameObject);
         }

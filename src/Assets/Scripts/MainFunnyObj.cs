@@ -5,9 +5,9 @@ using DG.Tweening;
 public class MainFunnyObj : MonoBehaviour {
 
 	public FunnyObj myType;
-	float savedFloat;
-	float savedFloat2;
-	float savedFloat3;
+	float birdTargetX;
+	float birdMoveDuration;
+	float birdRotateDuration;
 	ParticleSystem whaleParticle;
 	void OnEnable () {
 		Vector3 originPos = this.transform.localPosition;
@@ -15,9 +15,9 @@ public class MainFunnyObj : MonoBehaviour {
 			int ran = Random.Range (0, 2);
 			this.GetComponent<Transform>().DOLocalMoveX (this.transform.localPosition.x + (ran == 0 ? 0.5f : -0.5f), Random.Range (9f, 15f)).SetLoops(-1,LoopType.Yoyo);
 		}else if (myType == FunnyObj.BIRD_ONBOOK) {
-			savedFloat = originPos.x + 1.3f;
-			savedFloat2 = Random.Range (1f, 3f);
-			savedFloat3 = Random.Range (0.05f, 0.5f);
+			birdTargetX = originPos.x + 1.3f;
+			birdMoveDuration = Random.Range (1f, 3f);
+			birdRotateDuration = Random.Range (0.05f, 0.5f);
 			BirdWorking ();
 		} else if (myType == FunnyObj.Crocodile) {
 			this.GetComponent<Transform>().DOLocalMoveY (originPos.y - 0.1f, 8F).SetLoops(-1,LoopType.Yoyo);
@@ -59,8 +59,8 @@ public class MainFunnyObj : MonoBehaviour {
 		this.GetComponent<Transform>().DOLocalMoveY(this.transform.localPosition.y - 0.2f,0.15f).SetEase(Ease.OutQuad).OnComplete(SetLavaMobInit);
 	}
 	void BirdWorking(){
-		this.GetComponent<Transform>().DOLocalMoveX (savedFloat, savedFloat2).SetLoops(-1,LoopType.Yoyo).OnComplete(RandomBirdSpeed);
-		this.GetComponent<Transform> ().DOLocalRotateQuaternion (Quaternion.Euler (-90, -90, 0), savedFloat3).SetLoops (-1, LoopType.Yoyo);
+		this.GetComponent<Transform>().DOLocalMoveX (birdTargetX, birdMoveDuration).SetLoops(-1,LoopType.Yoyo).OnComplete(RandomBirdSpeed);
+		this.GetComponent<Transform> ().DOLocalRotateQuaternion (Quaternion.Euler (-90, -90, 0), birdRotateDuration).SetLoops (-1, LoopType.Yoyo);
 	}
 
 	void RotateBearInitCoroutine(){
@@ -80,8 +80,8 @@ public class MainFunnyObj : MonoBehaviour {
 	void RandomBirdSpeed(){
 		int ran = Random.Range (0, 4);
 		if (ran == 0) {
-			savedFloat2 = Random.Range (1f, 2f);
-			savedFloat3 = Random.Range (0.05f, 0.2f);
+			birdMoveDuration = Random.Range (1f, 2f);
+			birdRotateDuration = Random.Range (0.05f, 0.2f);
 		}
 	}
 
@@ -124,11 +124,11 @@ public class MainFunnyObj : MonoBehaviour {
 		if (myType == FunnyObj.Flower) {
 			if (coll.gameObject.layer.Equals (LayerMask.NameToLayer ("MainElephant"))) {
 				this.GetComponent<BoxCollider> ().enabled = false;
-				this.GetComponent<Transform> ().DOScale (Vector3.zero, 1).SetEase (Ease.InOutBack).SetLoops (2, LoopType.Yoyo).OnComplete(YES);
+				this.GetComponent<Transform> ().DOScale (Vector3.zero, 1).SetEase (Ease.InOutBack).SetLoops (2, LoopType.Yoyo).OnComplete(OnFlowerScaleComplete);
 			}
 		}
 	}
-	void YES(){
+	void OnFlowerScaleComplete(){
 		this.GetComponent<BoxCollider> ().enabled = true;
 	}
 }

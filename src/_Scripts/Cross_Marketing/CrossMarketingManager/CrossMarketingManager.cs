@@ -126,8 +126,8 @@ public class CrossMarketingManager : MonoBehaviour
             ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, willShowAfterRetension);
         }
 
-        int decreasedVlaue = ObscuredPrefs.GetInt(WILL_SHOW_AFTER_RETENSION_KEY) - 1;
-        ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, decreasedVlaue);
+        int decreasedValue = ObscuredPrefs.GetInt(WILL_SHOW_AFTER_RETENSION_KEY) - 1;
+        ObscuredPrefs.SetInt(WILL_SHOW_AFTER_RETENSION_KEY, decreasedValue);
         Debug.Log("CrossCount   " + WILL_SHOW_AFTER_RETENSION_KEY);
     }
 
