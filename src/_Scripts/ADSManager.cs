@@ -129,7 +129,6 @@ public class ADSManager : MonoBehaviour
 	
 	void VideoAvailabilityChangedEvent (bool available)
 	{
-		bool isVideoAvailable = available;
 	}
 	
 	void VideoStartEvent() {

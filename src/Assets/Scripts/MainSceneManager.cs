@@ -154,7 +154,7 @@ public class MainSceneManager : MonoBehaviour {
 	}
 
 	public void SpawnBodyParticle(Vector3 Pos){
-		Transform particle = Instantiate (bodySpawnParticle, Pos, Quaternion.identity) as Transform;
+		Instantiate (bodySpawnParticle, Pos, Quaternion.identity);
 	}
 
 	public void StartGame(){

@@ -17,17 +17,17 @@ public class ParticleManager : MonoBehaviour
 	}
 
 	public void OnSkipThislevel(Vector3 Pos) {
-		Transform particle = EZ_Pooling.EZ_PoolManager.Spawn(OnSkipThisLevel, Pos, Quaternion.identity).GetComponent<Transform>();
+		EZ_Pooling.EZ_PoolManager.Spawn(OnSkipThisLevel, Pos, Quaternion.identity);
 	}
 
 	public void SpawnBodyParticle(int index, Vector3 Pos) {
-		Transform particle = EZ_Pooling.EZ_PoolManager.Spawn(spawnParticles[index].transform, Pos, Quaternion.identity).GetComponent<Transform>();
+		EZ_Pooling.EZ_PoolManager.Spawn(spawnParticles[index].transform, Pos, Quaternion.identity);
 
 		SoundManager.Instance.OnSpawnedBody ();
 	}
 
 	public void SpawnOnHittedParticle (Vector3 Pos) {
-		Transform particle = EZ_Pooling.EZ_PoolManager.Spawn(OnHittedParticle, Pos, Quaternion.identity).GetComponent<Transform>();
+		EZ_Pooling.EZ_PoolManager.Spawn(OnHittedParticle, Pos, Quaternion.identity);
 	}
 
 	public void SpawnOnHittedSmokeParticle(Transform Obj) {
@@ -37,15 +37,15 @@ public class ParticleManager : MonoBehaviour
 	}
 
 	public void SpawnItemParticle(Vector3 Pos) {
-		Transform particle = Instantiate(ItemParticle, Pos, Quaternion.identity) as Transform;
+		Instantiate(ItemParticle, Pos, Quaternion.identity);
 		SoundManager.Instance.OnItemSpawned ();
 	}
 
 	public void ParticleOnBulletShot(Vector3 Pos) {
-		Transform particle = Instantiate(BulletShotParticle, Pos, Quaternion.identity) as Transform;
+		Instantiate(BulletShotParticle, Pos, Quaternion.identity);
 	}
 
 	public void OnGetItem(Vector3 Pos) {
-		Transform particle = Instantiate(OnGetItemParticle, Pos, Quaternion.identity) as Transform;
+		Instantiate(OnGetItemParticle, Pos, Quaternion.identity);
 	}
 }
