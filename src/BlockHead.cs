@@ -44,7 +44,7 @@ public class BlockHead : MonoBehaviour
 
     public void Init()
     {
-        if ((bool)GameManager.Instance.ChanceStage[MyIndex])
+        if (GameManager.Instance.ChanceStage[MyIndex])
             StartCoroutine(SetBonus());
 
         if (currentDoor != null)

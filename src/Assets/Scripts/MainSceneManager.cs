@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using DG.Tweening;
 using System.Collections.Generic;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class MainSceneManager : MonoBehaviour {
 
@@ -68,7 +67,7 @@ public class MainSceneManager : MonoBehaviour {
 			if (blocksArray [i].lockImage == null) {
 				blocksArray [i].lockImage = blocksArray [i].transform.FindChild ("LockImage").GetComponent<Transform> ();
 			}
-			blocksArray [i].isClear = blocksArray [i].stageIndex < (int)GameManager.MaxRoundIndex ? true : false;
+			blocksArray [i].isClear = blocksArray [i].stageIndex < GameManager.MaxRoundIndex ? true : false;
 			for (int j = 0; j < GameManager.Instance.GetChrStageIndex.Length; j++) {
 				if (i == GameManager.Instance.GetChrStageIndex [j] - 1) {
 					blocksArray [i].GetChrStage = true;
@@ -117,9 +116,9 @@ public class MainSceneManager : MonoBehaviour {
 	}
 
 	void SetDefaultCamPos(){
-		savedIndex = (int)GameManager.currentRoundIndex;
-		playerObject.position = new Vector3 (blocksArray [(int)GameManager.currentRoundIndex].transform.position.x, blocksArray [(int)GameManager.currentRoundIndex].transform.position.y + 1, blocksArray [(int)GameManager.currentRoundIndex].transform.position.z); 
-		mainCam.transform.position = new Vector3 (3, 16f, blocksArray [(int)GameManager.currentRoundIndex].transform.position.z - minZ);
+		savedIndex = GameManager.currentRoundIndex;
+		playerObject.position = new Vector3 (blocksArray [GameManager.currentRoundIndex].transform.position.x, blocksArray [GameManager.currentRoundIndex].transform.position.y + 1, blocksArray [GameManager.currentRoundIndex].transform.position.z); 
+		mainCam.transform.position = new Vector3 (3, 16f, blocksArray [GameManager.currentRoundIndex].transform.position.z - minZ);
 		SetSelectedStage (false);
 		SpawnBodyParticle(playerObject.position);
 	}
@@ -128,7 +127,7 @@ public class MainSceneManager : MonoBehaviour {
 		SpawnMainBody (playerObject.transform.position, false);
 	}
 	void SpawnMainBody(Vector3 Pos,bool isFirstSpawn){
-		int currentChrIndex = (int)GameManager.CharacterIndex;
+		int currentChrIndex = GameManager.CharacterIndex;
 		SpawnBodyParticle (playerObject.transform.position);
 		SoundManager.Instance.OnSpawnedBody();
 		if (currentSpawnedBody != null) {
@@ -150,7 +149,7 @@ public class MainSceneManager : MonoBehaviour {
 	}
 
 	void SetSelectedStage(bool tru){
-		speachText.text = tru ? string.Format("STAGE\n{0}",savedIndex + 1) : string.Format("STAGE\n{0}", (int)GameManager.currentRoundIndex +1);
+		speachText.text = tru ? string.Format("STAGE\n{0}",savedIndex + 1) : string.Format("STAGE\n{0}", GameManager.currentRoundIndex +1);
 	}
 
 	public void SpawnBodyParticle(Vector3 Pos){
@@ -158,7 +157,7 @@ public class MainSceneManager : MonoBehaviour {
 	}
 
 	public void StartGame(){
-		GameManager.currentRoundIndex = (ObscuredInt)savedIndex;
+		GameManager.currentRoundIndex = savedIndex;
 		SoundManager.Instance.UI_SelectStage ();
 		MainSceneUIManager.Instance.StartButton.GetComponent<Transform> ().DOPunchScale (Vector3.one * 0.3f, 0.7f, 10).SetUpdate (true);
 
@@ -166,7 +165,7 @@ public class MainSceneManager : MonoBehaviour {
 	}
 
 	public void SetRainbowBridge(){
-		int temp = (int)GameManager.MaxRoundIndex;
+		int temp = GameManager.MaxRoundIndex;
 		int tempIndex = 0;
 		while (temp - 20 > -1) {
 			temp -= 20;
@@ -175,7 +174,7 @@ public class MainSceneManager : MonoBehaviour {
 			RainbowBridgeArray [tempIndex].DOLocalMoveY (-0.8f, 0.5f);
 			tempIndex++;
 		}
-		if((int)GameManager.MaxRoundIndex == 100){
+		if(GameManager.MaxRoundIndex == 100){
 			seeyousoonImage.DOFade(1,1).SetEase(Ease.Linear);
 		}else{
 			seeyousoonImage.DOFade(0,0.01f);
@@ -265,7 +264,7 @@ public class MainSceneManager : MonoBehaviour {
 
 	public void SelectCharacter(){
 		MainSceneUIManager.Instance.SetCharacterPanel(false);
-		GameManager.CharacterIndex = (ObscuredInt)MainShopMaster.Instance.currentSavedChrIndex;
+		GameManager.CharacterIndex = MainShopMaster.Instance.currentSavedChrIndex;
 		SpawnMainBody (playerObject.position, false);
 	}
 }

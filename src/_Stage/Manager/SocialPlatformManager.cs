@@ -75,7 +75,7 @@ public class SocialPlatformManager : MonoBehaviour {
 	}
 
 	public void CheckClearStageAchivement() {
-		int stage = (int)GameManager.MaxRoundIndex;
+		int stage = GameManager.MaxRoundIndex;
 		if (stage >=10 && stage<30) {
 			ReportAchievementProgress ("YOUR_ACHIEVEMENT_ID_CLEAR_STAGE_10", 100);
 			Debug.Log (stage+"\t\t\t\t achievement_clear_stage_");
@@ -95,7 +95,7 @@ public class SocialPlatformManager : MonoBehaviour {
 	}
 
 	public void ClearStageReportLeaderBoard() {
-		int stage = (int)GameManager.MaxRoundIndex;
+		int stage = GameManager.MaxRoundIndex;
 
 		string LeaderboardID = string.Empty;
 

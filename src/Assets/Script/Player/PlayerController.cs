@@ -89,7 +89,7 @@ public class PlayerController : MonoBehaviour {
             currentSpawnedBody = null;
         }
         UIManager.Instance.SetMoveButtons(true);
-        InitBody((int)GameManager.CharacterIndex,this.transform.position);
+        InitBody(GameManager.CharacterIndex,this.transform.position);
     }
     public void WhenIGoMain()
     {
@@ -224,18 +224,18 @@ public class PlayerController : MonoBehaviour {
     IEnumerator SetPlayerSlideToNormal()
     {
         Vector3 endPos = new Vector3();
-        switch ((int)currentMyRotation)
+        switch (currentMyRotation)
         {
-            case (int)currentFowardRotation.foward:
+            case currentFowardRotation.foward:
                 endPos = new Vector3(this.transform.position.x, this.transform.position.y, Mathf.RoundToInt(this.transform.position.z + 0.01f));
                 break;
-            case (int)currentFowardRotation.left:
+            case currentFowardRotation.left:
                 endPos = new Vector3(Mathf.RoundToInt(this.transform.position.x - 0.01f), this.transform.position.y, this.transform.position.z);
                 break;
-            case (int)currentFowardRotation.right:
+            case currentFowardRotation.right:
                 endPos = new Vector3(Mathf.RoundToInt(this.transform.position.x + 0.01f), this.transform.position.y, this.transform.position.z);
                 break;
-            case (int)currentFowardRotation.back:
+            case currentFowardRotation.back:
                 endPos = new Vector3(this.transform.position.x, this.transform.position.y, Mathf.RoundToInt(this.transform.position.z - 0.01f));
                 break;
         }
@@ -472,7 +472,7 @@ public class PlayerController : MonoBehaviour {
 
     public void OnPlayerJoinStage()
     {
-        if(StageManager.Instance.stage.Length == (int)GameManager.currentRoundIndex)
+        if(StageManager.Instance.stage.Length == GameManager.currentRoundIndex)
         {
             savePointPos = new Vector3(StageManager.Instance.CurrentSpawnedStage.StartPosition.x, 0, StageManager.Instance.CurrentSpawnedStage.StartPosition.z);
         }

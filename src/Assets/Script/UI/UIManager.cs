@@ -167,7 +167,7 @@ public class UIManager : MonoBehaviour {
         {
             INGAME_KeyCountText.text = string.Format("x{0}", GameManager.GoldKey);
 
-            if ((bool)GameManager.Instance.ChanceStage[GameManager.currentRoundIndex] == false)
+            if (GameManager.Instance.ChanceStage[GameManager.currentRoundIndex] == false)
             {
                 NeedHelpImage.gameObject.SetActive(PlayerController.Instance.deadCount >= 10 ? true : false);
             }
@@ -186,8 +186,8 @@ public class UIManager : MonoBehaviour {
             bgmSoundButton.sprite = SoundManager.Instance.MuteBGM ? SoundOffSprite : SoundOnSprite;
             sfxSoundButton.sprite = SoundManager.Instance.MuteSFX ? SoundOffSprite : SoundOnSprite;
 
-            if((int)GameManager.GoldKey >= 1) {
-                if((bool)GameManager.Instance.ChanceStage[GameManager.currentRoundIndex] == false) {
+            if(GameManager.GoldKey >= 1) {
+                if(GameManager.Instance.ChanceStage[GameManager.currentRoundIndex] == false) {
                     ChanceButton.GetComponent<Image>().color = PositiveColor;
                     ChanceButton.enabled = true;
                     ChanceText.color = defaultTextColor;
@@ -202,7 +202,7 @@ public class UIManager : MonoBehaviour {
                 ChanceText.color = NegativeTextColor;
             }
 
-            if((int)GameManager.GoldKey >= 5) {
+            if(GameManager.GoldKey >= 5) {
                 SkipButton.GetComponent<Image>().color = PositiveColor;
                 SkipButton.enabled = true;
                 SkipText.color = defaultTextColor;
@@ -259,7 +259,7 @@ public class UIManager : MonoBehaviour {
     public void OnGetNewChrSetting() {
         int index = 0;
         for(int i=0; i<GameManager.Instance.GetChrStageIndex.Length; i++){
-            if((int)GameManager.currentRoundIndex == GameManager.Instance.GetChrStageIndex[i]-1){
+            if(GameManager.currentRoundIndex == GameManager.Instance.GetChrStageIndex[i]-1){
                 break;
             }else{
                 index++;
@@ -300,7 +300,7 @@ public class UIManager : MonoBehaviour {
         if(OnGetNewCharacter) {
             int index = 0;
             for(int i=0; i<GameManager.Instance.GetChrStageIndex.Length; i++){
-                if((int)GameManager.currentRoundIndex == GameManager.Instance.GetChrStageIndex[i]-1){
+                if(GameManager.currentRoundIndex == GameManager.Instance.GetChrStageIndex[i]-1){
                     
                     GameManager.CharacterArray[index] = true;
                     break;
@@ -312,15 +312,15 @@ public class UIManager : MonoBehaviour {
         
 
         //ClearThis
-        if((int)GameManager.currentRoundIndex < 99) {
+        if(GameManager.currentRoundIndex < 99) {
             GameManager.currentRoundIndex++;
 
-            if((int)GameManager.currentRoundIndex >= (int)GameManager.MaxRoundIndex) {
+            if(GameManager.currentRoundIndex >= GameManager.MaxRoundIndex) {
                 GameManager.MaxRoundIndex++;
             }
         }
 
-        if((int)GameManager.MaxRoundIndex >= StageManager.Instance.stage.Length){
+        if(GameManager.MaxRoundIndex >= StageManager.Instance.stage.Length){
             GameManager.MaxRoundIndex = StageManager.Instance.stage.Length;
         }
 
@@ -352,7 +352,7 @@ public class UIManager : MonoBehaviour {
     }
     
     public void OnPlayerRespawn() {
-        INGAME_StageText.text = string.Format("<size=24>STAGE</size>\n<size=50>{0}</size>", ((int)GameManager.currentRoundIndex+1));
+        INGAME_StageText.text = string.Format("<size=24>STAGE</size>\n<size=50>{0}</size>", (GameManager.currentRoundIndex+1));
         
         INGAME_INAPPButton.enabled = true;
         SetButtons(INGAME_PausePanelBtns, true);
@@ -363,7 +363,7 @@ public class UIManager : MonoBehaviour {
     IEnumerator InGameSetting()
     {
         RemoveADSSetting();
-        INGAME_StageText.text = string.Format("<size=24>STAGE</size>\n<size=50>{0}</size>", ((int)GameManager.currentRoundIndex+1));
+        INGAME_StageText.text = string.Format("<size=24>STAGE</size>\n<size=50>{0}</size>", (GameManager.currentRoundIndex+1));
 
         for (int i = 0; i < panel1Objects.Length; i++)
         {
@@ -403,15 +403,15 @@ public class UIManager : MonoBehaviour {
             RatingUsButton.gameObject.SetActive(false);
         }
         
-        if((int)GameManager.currentRoundIndex == 99){
+        if(GameManager.currentRoundIndex == 99){
             ClearPanel1.gameObject.SetActive(false);
             ClearPanel2.gameObject.SetActive(true);
-            SetAnimationObjects((int)GameManager.CharacterIndex, true, AllClearParent);
+            SetAnimationObjects(GameManager.CharacterIndex, true, AllClearParent);
         }else{
             ClearPanel1.gameObject.SetActive(true);
             ClearPanel2.gameObject.SetActive(false);
-            SetAnimationObjects((int)GameManager.CharacterIndex, true, ClearParent);
-            RESULT_StageText.text = string.Format("<size=24>STAGE </size><size=42>{0}</size>", ((int)GameManager.currentRoundIndex+1));
+            SetAnimationObjects(GameManager.CharacterIndex, true, ClearParent);
+            RESULT_StageText.text = string.Format("<size=24>STAGE </size><size=42>{0}</size>", (GameManager.currentRoundIndex+1));
         }
     }
     void OnResultSettingComplete(){
@@ -513,27 +513,27 @@ public class UIManager : MonoBehaviour {
         countingPauseNow = true;
         INGAME_INAPPButton.enabled = false;
 
-        INGAME_StageText.text = string.Format("<size=80>3</size>", ((int)GameManager.currentRoundIndex+1));
+        INGAME_StageText.text = string.Format("<size=80>3</size>", (GameManager.currentRoundIndex+1));
         INGAME_StageText.GetComponent<Transform>().DOPunchRotation(new Vector3(0,0,90), 1.0f, 10, 1f).SetUpdate(true).SetEase(Ease.InSine);
         SoundManager.Instance.UI_PauseCount(0);
         yield return new WaitForSecondsRealtime(1.2f);
 
-        INGAME_StageText.text = string.Format("<size=80>2</size>", ((int)GameManager.currentRoundIndex+1));
+        INGAME_StageText.text = string.Format("<size=80>2</size>", (GameManager.currentRoundIndex+1));
         INGAME_StageText.GetComponent<Transform>().DOPunchRotation(new Vector3(0,0,90), 1.0f, 10, 1f).SetUpdate(true).SetEase(Ease.InSine);
         SoundManager.Instance.UI_PauseCount(0);
         yield return new WaitForSecondsRealtime(1.2f);
 
-        INGAME_StageText.text = string.Format("<size=80>1</size>", ((int)GameManager.currentRoundIndex+1));
+        INGAME_StageText.text = string.Format("<size=80>1</size>", (GameManager.currentRoundIndex+1));
         INGAME_StageText.GetComponent<Transform>().DOPunchRotation(new Vector3(0,0,90), 1.0f, 10, 1f).SetUpdate(true).SetEase(Ease.InSine);
         SoundManager.Instance.UI_PauseCount(0);
         yield return new WaitForSecondsRealtime(1.2f);
 
-        INGAME_StageText.text = string.Format("<size=80>GO</size>", ((int)GameManager.currentRoundIndex+1));
+        INGAME_StageText.text = string.Format("<size=80>GO</size>", (GameManager.currentRoundIndex+1));
         SoundManager.Instance.UI_PauseCount(1);
         yield return new WaitForSecondsRealtime(1.2f);
 
         //finish
-        INGAME_StageText.text = string.Format("<size=24>STAGE</size>\n<size=50>{0}</size>", ((int)GameManager.currentRoundIndex+1));
+        INGAME_StageText.text = string.Format("<size=24>STAGE</size>\n<size=50>{0}</size>", (GameManager.currentRoundIndex+1));
         pauseButton.enabled = true;
         INGAME_INAPPButton.enabled = true;
         SetMoveButtons(true);
@@ -546,13 +546,13 @@ public class UIManager : MonoBehaviour {
     {
         GameManager.currentRoundIndex--;
         SetGamePanel(1);
-        StageManager.Instance.StageInit((int)GameManager.currentRoundIndex, true);
+        StageManager.Instance.StageInit(GameManager.currentRoundIndex, true);
         SoundManager.Instance.UI_ButtonRinging();
     }
 
     public void GoNextLevel()
     {
-        if((int)GameManager.currentRoundIndex >= StageManager.Instance.stage.Length){
+        if(GameManager.currentRoundIndex >= StageManager.Instance.stage.Length){
             GameManager.currentRoundIndex = StageManager.Instance.stage.Length - 1;
             Debug.Log("IT IS LAST STAGE");
         }
@@ -598,7 +598,7 @@ public class UIManager : MonoBehaviour {
 
     public void UseChance()
     {
-        if((int)GameManager.GoldKey > 0)
+        if(GameManager.GoldKey > 0)
         {
             GameManager.GoldKey--;
             SetInappPanel(false);
@@ -679,7 +679,7 @@ public class UIManager : MonoBehaviour {
 
     public void SkipThislevel()
     {
-        if((int)GameManager.GoldKey >= 5){
+        if(GameManager.GoldKey >= 5){
             StartCoroutine(Skipthislevel());
         }else{
             return;

@@ -131,7 +131,7 @@ public class MainSceneUIManager : MonoBehaviour
             //Set Text
             CallBackText.text = GameManager.Instance.RemainTime > 0 ? niceTime : "FREE";
             CallBackText.color = GameManager.Instance.RemainTime > 0 ? Color.white : defaultTextColor;
-            noadsText.color = (bool)GameManager.removeADS ? whenNotWatingTime : defaultTextColor;
+            noadsText.color = GameManager.removeADS ? whenNotWatingTime : defaultTextColor;
 
 
             NoADSSetting();
@@ -198,12 +198,12 @@ public class MainSceneUIManager : MonoBehaviour
     public void NoADSSetting()
     {
         Button_ReStore.gameObject.SetActive(false);
-        Button_Achive.GetComponent<RectTransform>().anchoredPosition3D = (bool)GameManager.removeADS ? AchiveDefaultPos : AchiveNoADSPos;
-        Button_leaderBoard.GetComponent<RectTransform>().anchoredPosition3D = (bool)GameManager.removeADS ? LeaderboardDefaultPos : LeaderboardNoADSPos;
-        Button_Key.GetComponent<RectTransform>().anchoredPosition3D = (bool)GameManager.removeADS ? KeyDefaultPos : KeyNoADSPos;
-        ChrPanelBackButton.GetComponent<RectTransform>().anchoredPosition3D = (bool)GameManager.removeADS ? chrBackButtonDefaultPos : chrBackButtonNoADSPos;
-        RemoveADSImage.color = (bool)GameManager.removeADS ? whenWaitingTime : whenNotWatingTime;
-        RemoveADSButton.enabled = (bool)GameManager.removeADS ? false : true;
+        Button_Achive.GetComponent<RectTransform>().anchoredPosition3D = GameManager.removeADS ? AchiveDefaultPos : AchiveNoADSPos;
+        Button_leaderBoard.GetComponent<RectTransform>().anchoredPosition3D = GameManager.removeADS ? LeaderboardDefaultPos : LeaderboardNoADSPos;
+        Button_Key.GetComponent<RectTransform>().anchoredPosition3D = GameManager.removeADS ? KeyDefaultPos : KeyNoADSPos;
+        ChrPanelBackButton.GetComponent<RectTransform>().anchoredPosition3D = GameManager.removeADS ? chrBackButtonDefaultPos : chrBackButtonNoADSPos;
+        RemoveADSImage.color = GameManager.removeADS ? whenWaitingTime : whenNotWatingTime;
+        RemoveADSButton.enabled = GameManager.removeADS ? false : true;
     }
 
 
@@ -215,8 +215,8 @@ public class MainSceneUIManager : MonoBehaviour
     {
         if (tru)
         {
-            MainShopMaster.Instance.currentSavedChrIndex = (int)GameManager.CharacterIndex;
-            MainShopMaster.Instance.panelGrid.anchoredPosition3D = new Vector3(0, MainShopMaster.Instance.ReturnY((int)GameManager.CharacterIndex), 0);
+            MainShopMaster.Instance.currentSavedChrIndex = GameManager.CharacterIndex;
+            MainShopMaster.Instance.panelGrid.anchoredPosition3D = new Vector3(0, MainShopMaster.Instance.ReturnY(GameManager.CharacterIndex), 0);
         }
         PanelIsOn = tru;
         chrPanelOn = tru;

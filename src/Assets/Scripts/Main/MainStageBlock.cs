@@ -33,7 +33,7 @@ public class MainStageBlock : MonoBehaviour
         {
             CrownObj = transform.FindChild("CrownObj").GetComponent<Transform>();
         }
-        CrownObj.gameObject.SetActive(!(bool)GameManager.CharacterArray[index]);
+        CrownObj.gameObject.SetActive(!GameManager.CharacterArray[index]);
     }
 
 

@@ -189,7 +189,7 @@ public class StageManager : MonoBehaviour
     #region BULLET SPAWN COROUTINE
     IEnumerator StartPumping()
     {
-        int stageIndex = (int)GameManager.currentRoundIndex;
+        int stageIndex = GameManager.currentRoundIndex;
         int frameindex = 0;
         startPumping = true;
         while (true)
@@ -246,7 +246,7 @@ public class StageManager : MonoBehaviour
     #region E&Es
     public void OnPlayerJoinStage()
     {
-        StageInit((int)GameManager.currentRoundIndex, false);
+        StageInit(GameManager.currentRoundIndex, false);
         haveDoor = false;
     }
     public void OnPlayerClearStage()
@@ -271,7 +271,7 @@ public class StageManager : MonoBehaviour
     }
     public void OnPlayerGoNextLevel()
     {
-        StageInit((int)GameManager.currentRoundIndex, false);
+        StageInit(GameManager.currentRoundIndex, false);
     }
     public void OnPlayerRespawn()
     {
@@ -284,7 +284,7 @@ public class StageManager : MonoBehaviour
     public void SetStoryIndex()
     {
 
-        int mapInt = (int)GameManager.currentRoundIndex;
+        int mapInt = GameManager.currentRoundIndex;
         int StoryState = 0;
 
         if (mapInt >= 0 && mapInt < 20)
@@ -336,22 +336,22 @@ public class StageManager : MonoBehaviour
     public Color returnColorTop()
     {
         Color color = new Color();
-        if((int)GameManager.currentRoundIndex < 20)
+        if(GameManager.currentRoundIndex < 20)
         {
             color = BACKGROUND_TopColor[0];
-        }else if((int)GameManager.currentRoundIndex >= 20 && (int)GameManager.currentRoundIndex < 40)
+        }else if(GameManager.currentRoundIndex >= 20 && GameManager.currentRoundIndex < 40)
         {
             color = BACKGROUND_TopColor[1];
         }
-        else if((int)GameManager.currentRoundIndex >= 40 && (int)GameManager.currentRoundIndex < 60)
+        else if(GameManager.currentRoundIndex >= 40 && GameManager.currentRoundIndex < 60)
         {
             color = BACKGROUND_TopColor[2];
         }
-        else if((int)GameManager.currentRoundIndex >= 60 && (int)GameManager.currentRoundIndex < 80)
+        else if(GameManager.currentRoundIndex >= 60 && GameManager.currentRoundIndex < 80)
         {
             color = BACKGROUND_TopColor[3];
         }
-        else if((int)GameManager.currentRoundIndex >= 80)
+        else if(GameManager.currentRoundIndex >= 80)
         {
             color = BACKGROUND_TopColor[4];
         }
@@ -360,23 +360,23 @@ public class StageManager : MonoBehaviour
     public Color returnColorBottom()
     {
         Color color = new Color();
-        if ((int)GameManager.currentRoundIndex < 20)
+        if (GameManager.currentRoundIndex < 20)
         {
             color = BACKGROUND_BottomColor[0];
         }
-        else if ((int)GameManager.currentRoundIndex >= 20 && (int)GameManager.currentRoundIndex < 40)
+        else if (GameManager.currentRoundIndex >= 20 && GameManager.currentRoundIndex < 40)
         {
             color = BACKGROUND_BottomColor[1];
         }
-        else if ((int)GameManager.currentRoundIndex >= 40 && (int)GameManager.currentRoundIndex < 60)
+        else if (GameManager.currentRoundIndex >= 40 && GameManager.currentRoundIndex < 60)
         {
             color = BACKGROUND_BottomColor[2];
         }
-        else if ((int)GameManager.currentRoundIndex >= 60 && (int)GameManager.currentRoundIndex < 80)
+        else if (GameManager.currentRoundIndex >= 60 && GameManager.currentRoundIndex < 80)
         {
             color = BACKGROUND_BottomColor[3];
         }
-        else if ((int)GameManager.currentRoundIndex >= 80)
+        else if (GameManager.currentRoundIndex >= 80)
         {
             color = BACKGROUND_BottomColor[4];
         }

@@ -159,7 +159,7 @@ public class ScrollTouch : MonoBehaviour, IDragHandler, IPointerDownHandler, IPo
     float MaxZReturn()
     {
         float temp = 0;
-        int index = (int)GameManager.MaxRoundIndex;
+        int index = GameManager.MaxRoundIndex;
         if (index <= 20)
         {
             temp = MainSceneManager.Instance.HoldZPos[0];
