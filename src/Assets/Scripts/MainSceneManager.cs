@@ -165,14 +165,14 @@ public class MainSceneManager : MonoBehaviour {
 	}
 
 	public void SetRainbowBridge(){
-		int temp = GameManager.MaxRoundIndex;
-		int tempIndex = 0;
-		while (temp - 20 > -1) {
-			temp -= 20;
-			RainbowBridgeArray [tempIndex].gameObject.SetActive (true);
-			RainbowBridgeArray [tempIndex].transform.localPosition = new Vector3(RainbowBridgeArray[tempIndex].transform.localPosition.x,-1.5f,RainbowBridgeArray[tempIndex].transform.localPosition.z);
-			RainbowBridgeArray [tempIndex].DOLocalMoveY (-0.8f, 0.5f);
-			tempIndex++;
+		int remainingRounds = GameManager.MaxRoundIndex;
+		int bridgeIndex = 0;
+		while (remainingRounds - 20 > -1) {
+			remainingRounds -= 20;
+			RainbowBridgeArray [bridgeIndex].gameObject.SetActive (true);
+			RainbowBridgeArray [bridgeIndex].transform.localPosition = new Vector3(RainbowBridgeArray[bridgeIndex].transform.localPosition.x,-1.5f,RainbowBridgeArray[bridgeIndex].transform.localPosition.z);
+			RainbowBridgeArray [bridgeIndex].DOLocalMoveY (-0.8f, 0.5f);
+			bridgeIndex++;
 		}
 		if(GameManager.MaxRoundIndex == 100){
 			seeyousoonImage.DOFade(1,1).SetEase(Ease.Linear);

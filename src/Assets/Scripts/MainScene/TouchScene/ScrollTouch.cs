@@ -158,28 +158,28 @@ public class ScrollTouch : MonoBehaviour, IDragHandler, IPointerDownHandler, IPo
 
     float MaxZReturn()
     {
-        float temp = 0;
+        float maxZ = 0;
         int index = GameManager.MaxRoundIndex;
         if (index <= 20)
         {
-            temp = MainSceneManager.Instance.HoldZPos[0];
+            maxZ = MainSceneManager.Instance.HoldZPos[0];
         }
         else if (index > 20 && index <= 40)
         {
-            temp = MainSceneManager.Instance.HoldZPos[1];
+            maxZ = MainSceneManager.Instance.HoldZPos[1];
         }
         else if (index > 40 && index <= 60)
         {
-            temp = MainSceneManager.Instance.HoldZPos[2];
+            maxZ = MainSceneManager.Instance.HoldZPos[2];
         }
         else if (index > 60 && index <= 80)
         {
-            temp = MainSceneManager.Instance.HoldZPos[3];
+            maxZ = MainSceneManager.Instance.HoldZPos[3];
         }
         else if (index > 80)
         {
-            temp = MainSceneManager.Instance.HoldZPos[4];
+            maxZ = MainSceneManager.Instance.HoldZPos[4];
         }
-        return temp;
+        return maxZ;
     }
 } // Class End....
